@@ -10,7 +10,7 @@ namespace AdminAct
     {
         // 要実行アプリケーション
         private static string myTemp  = Assembly.GetExecutingAssembly().Location;
-        private static string myName  = Path.GetFileName(myTemp).ToString();
+        private static string myName  = Path.GetFileName(myTemp);
         private static string myPath  = myTemp.Substring(0, myTemp.Length - myName.Length);
         private static string ahPath  = "";
         private static bool   os_KBN = false;
