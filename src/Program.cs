@@ -9,9 +9,9 @@ namespace AdminAct
     class Program
     {
         // 要実行アプリケーション
-        private static string myTemp  = Assembly.GetExecutingAssembly().Location;
-        private static string myName  = Path.GetFileName(myTemp);
-        private static string myPath  = myTemp.Substring(0, myTemp.Length - myName.Length);
+        private static string myFullPath = Assembly.GetExecutingAssembly().Location;
+        private static string myName  = Path.GetFileName(myFullPath);
+        private static string myPath  = myFullPath.Substring(0, myFullPath.Length - myName.Length);
         private static string ahPath  = "";
         private static bool   os_KBN = false;
 
