@@ -12,7 +12,7 @@ namespace AdminAct
         private static string myFullPath = Assembly.GetExecutingAssembly().Location;
         private static string myName  = Path.GetFileName(myFullPath);
         private static string myPath  = myFullPath.Substring(0, myFullPath.Length - myName.Length);
-        private static string ahPath  = "";
+        private static string appPath = "";
         private static bool   os_KBN = false;
 
         static void Main (string[] args)
@@ -61,7 +61,7 @@ namespace AdminAct
             if ( tempFname.IndexOf("(") > 0 )
                 tempFname = tempFname.Substring(0, tempFname.IndexOf("("));
 
-            ahPath = myPath + tempFname + ".exe";
+            appPath = myPath + tempFname + ".exe";
 
 
             return true;
@@ -78,7 +78,7 @@ namespace AdminAct
                 ProcessStartInfo psInfo = new ProcessStartInfo();
                 // Must stay true, or the "runas" verb has no effect.
                 psInfo.UseShellExecute = true;
-                psInfo.FileName = ahPath;
+                psInfo.FileName = appPath;
 
                 // OSがVista以降の場合は管理者権限に昇格して起動する
                 if ( os_KBN )
